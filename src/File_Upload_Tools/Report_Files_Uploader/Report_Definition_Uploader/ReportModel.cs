@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Runtime.Serialization.Json;
 using static System.Net.WebRequestMethods;
 
@@ -54,12 +56,42 @@ namespace ReportFileUploader.Model
     {
         public List<ReportLayout> GetReportLayouts()
         {
-            return null;
+            ReportLayoutInfo reportLayoutInfo = null;
+            return Config.ReadConfig(ref reportLayoutInfo, Const.ReportLayoutJsonPath) ? reportLayoutInfo.reportLayouts : null;
         }
 
         public List<ReportSchema> GetReportSchemas()
         {
-            return null;
+            ReportSchemaInfo reportSchemaInfo = null;
+            return Config.ReadConfig(ref reportSchemaInfo, Const.ReportSchemaJsonPath) ? reportSchemaInfo.reportSchemas : null;
+        }
+    }
+
+    public class Config
+    {
+        /// <summary>
+        /// 讀取 JSON 設定檔
+        /// </summary>
+        /// <param name="config">讀入的設定</param>
+        /// <param name="path">設定檔路徑</param>
+        /// <returns>是否讀取成功</returns>
+        public static bool ReadConfig<T>(ref T config, string path)
+        {
+            path = path.Replace('\\', Path.DirectorySeparatorChar);
+            try
+            {
+                using (var stream = System.IO.File.OpenRead(path))
+                {
+                    config = (T)new DataContractJsonSerializer(typeof(T)).ReadObject(stream);
+                }
+                return true;
+            }
+            catch (Exception e)
+            {
+                Utility.ConsoleWrite($"設定檔讀取失敗 : {path}");
+                Utility.ConsoleWrite(e.Message);
+                return false;
+            }
         }
     }
 }
