@@ -15,8 +15,8 @@ if ! pg_isready -q -h "$host" -p "$port"; then
     as_root apt-get update -q
     as_root env DEBIAN_FRONTEND=noninteractive apt-get install -y -q postgresql-15
   fi
-  pg_lsclusters -h | grep -q '^15 main ' || as_root pg_createcluster 15 main -p "$port"
-  as_root pg_ctlcluster 15 main start
+  pg_lsclusters -h | grep -q '^15 main ' || as_root pg_createcluster -p "$port" 15 main
+  pg_ctlcluster 15 main status >/dev/null || as_root pg_ctlcluster 15 main start
   for _ in $(seq 30); do pg_isready -q -h "$host" -p "$port" && break; sleep 1; done
 fi
 
