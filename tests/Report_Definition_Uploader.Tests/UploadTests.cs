@@ -43,22 +43,25 @@ namespace ReportFileUploader.Tests
         }
 
         [Fact]
-        public void LayoutOverwriteNInsertsYUpdatesOtherIsSkippedAndNOnAnExistingKeyFails()
+        public void LayoutOverwriteNInsertsYUpdatesOtherIsSkippedAndNOnAnExistingKeyOrAMissingFileFails()
         {
             using (var workspace = new Workspace())
             {
                 ReportLayout layout = workspace.Layout("L1", "n", "<v1/>");
-                workspace.WriteConfig("ReportLayouts.json", new ReportLayoutInfo { reportLayouts = new List<ReportLayout> { layout, workspace.Layout("L2", "X", "<x/>") } });
+                ReportLayout missing = workspace.Layout("L3", "N", "<m/>");
+                missing.layoutPath = "config/missing.xml";
+                workspace.WriteConfig("ReportLayouts.json", new ReportLayoutInfo { reportLayouts = new List<ReportLayout> { missing, layout, workspace.Layout("L2", "X", "<x/>") } });
                 new ReportUploader().uploadReportLayouts(Workspace.Connect());
-                Assert.Contains("[成功 : 1,失敗 : 0/共 : 2]", workspace.Output.ToString());
+                Assert.Contains("[成功 : 1,失敗 : 1/共 : 3]", workspace.Output.ToString());
                 Assert.Equal(1L, Workspace.Scalar($"SELECT count(*) FROM trea_rpt_layout WHERE rpt_id = '{workspace.Id}'"));
 
                 ReportLayout duplicate = workspace.Layout("L1", "N", "<v3/>");
                 ReportLayout update = workspace.Layout("L1", "y", "<v2/>");
                 update.layoutOrder = "7";
-                workspace.WriteConfig("ReportLayouts.json", new ReportLayoutInfo { reportLayouts = new List<ReportLayout> { update, duplicate } });
+                missing.overwrite = "Y";
+                workspace.WriteConfig("ReportLayouts.json", new ReportLayoutInfo { reportLayouts = new List<ReportLayout> { missing, update, duplicate } });
                 new ReportUploader().uploadReportLayouts(Workspace.Connect());
-                Assert.Contains("[成功 : 1,失敗 : 1/共 : 2]", workspace.Output.ToString());
+                Assert.Contains("[成功 : 1,失敗 : 2/共 : 3]", workspace.Output.ToString());
                 Assert.Equal("<v2/> title <v2/> 7", Workspace.Scalar($"SELECT convert_from(rpt_layout, 'UTF8') || ' ' || layout_title || ' ' || layout_order FROM trea_rpt_layout WHERE rpt_id = '{workspace.Id}'"));
             }
         }

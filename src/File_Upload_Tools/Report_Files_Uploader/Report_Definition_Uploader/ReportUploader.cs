@@ -101,9 +101,9 @@ namespace ReportFileUploader
                         {
                             case "Y":
                                 Utility.ConsoleWrite("Overwrite layout ! updating report layout to DB...");
-                                p_rpt_layout.Value = File.ReadAllBytes(reportLayout.layoutPath);
                                 try
                                 {
+                                    p_rpt_layout.Value = File.ReadAllBytes(reportLayout.layoutPath);
                                     OracleCommand overWriteCommand = new OracleCommand(sqlUploadReportLayout, conn);
                                     overWriteCommand.BindByName = true;
                                     overWriteCommand.Parameters.Add("p_rpt_layout", OracleDbType.Blob, p_rpt_layout.Value, System.Data.ParameterDirection.Input);
@@ -130,9 +130,9 @@ namespace ReportFileUploader
 
                             case "N":
                                 Utility.ConsoleWrite("Add a new layout ! updating report layout to DB...");
-                                p_rpt_layout.Value = File.ReadAllBytes(reportLayout.layoutPath);
                                 try
                                 {
+                                    p_rpt_layout.Value = File.ReadAllBytes(reportLayout.layoutPath);
                                     OracleCommand addCommand = new OracleCommand(sqlAddReportLayout, conn);
                                     addCommand.BindByName = true;
                                     addCommand.Parameters.Add("p_rpt_layout", OracleDbType.Blob, p_rpt_layout.Value, System.Data.ParameterDirection.Input);
