@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization.Json;
-using static System.Net.WebRequestMethods;
 
 namespace ReportFileUploader.Model
 {
@@ -80,7 +79,7 @@ namespace ReportFileUploader.Model
             path = path.Replace('\\', Path.DirectorySeparatorChar);
             try
             {
-                using (var stream = System.IO.File.OpenRead(path))
+                using (var stream = File.OpenRead(path))
                 {
                     config = (T)new DataContractJsonSerializer(typeof(T)).ReadObject(stream);
                 }
